@@ -1,8 +1,5 @@
 using UnityEngine;
-using DG.Tweening;
-using PathologicalGames;
 using UnityEngine.UI;
-using Boomlagoon.JSON;
 
 
 /// <summary>

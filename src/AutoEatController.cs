@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Runtime.InteropServices.ComTypes;
 using UnityEngine;
 using ExEvent;
-using StartScenes.Scripts;
 using Random = UnityEngine.Random;
 
 public class AutoEatController : Singleton<AutoEatController> {

@@ -1,5 +1,4 @@
 using System;
-using TimberApi;
 using UnityEngine;
 
 /// <summary>

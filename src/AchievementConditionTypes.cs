@@ -1,0 +1,5 @@
+public enum AchievementConditionTypes
+{
+    MISK_EAT,
+    USE_ITEM,
+}

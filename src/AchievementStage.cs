@@ -1,0 +1,5 @@
+[System.Serializable]
+public class AchievementStage
+{
+    public int index;
+}

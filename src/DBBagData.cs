@@ -1,0 +1,4 @@
+public class DBBagData
+{
+    public string[] ItemsInBag;
+}

@@ -1,0 +1,6 @@
+public class DBDataKey
+{
+    public float PositionX;
+    public float PositionY;
+    public string Guid;
+}

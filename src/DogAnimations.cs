@@ -1,0 +1,6 @@
+public enum DogAnimations
+{
+    Idle,
+    FoodIsComing,
+    FoodEnd,
+}

@@ -1,0 +1,4 @@
+public interface IBuyAble
+{
+    void OnBuy(bool b);
+}

@@ -1,0 +1,4 @@
+public interface ICanBeAddedToPanel
+{
+    bool ClickFromPanel();
+}

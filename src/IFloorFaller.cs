@@ -1,0 +1,4 @@
+public interface IFloorFaller
+{
+    bool CanFloorFall();
+}

@@ -1,0 +1,4 @@
+public interface IGuidObject
+{
+    string ItemGUIDString { get; }
+}

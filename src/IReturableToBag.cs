@@ -1,0 +1,6 @@
+public interface IReturableToBag
+{
+    void ReturnToBag();
+    void OnTriggerOn();
+    void OnTriggerOff();
+}

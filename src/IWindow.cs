@@ -1,0 +1,4 @@
+public interface IWindow
+{
+    void Show();
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class ItemSellCloudBehaviour : MonoBehaviour
+{
+    public void HideAndDisable()
+    {
+        gameObject.SetActive(false);
+    }
+}

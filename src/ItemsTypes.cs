@@ -1,0 +1,5 @@
+public enum ItemsTypes
+{
+    Simple,
+    Energy,
+}

@@ -1,0 +1,5 @@
+public enum MovementState
+{
+    Stay,
+    Run,
+}

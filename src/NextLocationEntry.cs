@@ -1,0 +1,5 @@
+[System.Serializable]
+public class NextLocationEntry
+{
+    public int level;
+}

@@ -1,0 +1,7 @@
+public class SocialWindowsController
+{
+    /// <summary>
+    /// Set while the Facebook window is open.
+    /// </summary>
+    public static bool IS_FB_OPENED;
+}

@@ -1,0 +1,5 @@
+[System.Serializable]
+public class TutorialSceneEntry
+{
+    public TutorialSceneTypes type;
+}

@@ -1,0 +1,5 @@
+public enum TutorialSceneTypes
+{
+    LOW_FOOD,
+    EXPLODE,
+}

@@ -1,0 +1,6 @@
+public enum UseableItemsTypes
+{
+    LIGHTER,
+    POINTER,
+    TNT,
+}

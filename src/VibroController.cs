@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class VibroController
+{
+    public static void Vibro()
+    {
+        Handheld.Vibrate();
+    }
+}

@@ -1,0 +1,5 @@
+public enum WearState
+{
+    Bought,
+    Used,
+}
