@@ -11,12 +11,14 @@ public class AssetBundleLoadIndicator : MonoBehaviour {
         // Assigning with = replaces any other handler, so only the latest indicator receives
         // progress.
         AssetLoadingManager.OnDownloadProgressChange = OnDownloadProgressChange;
-        // Starts hidden; nothing shown here activates it again.
+        // Starts hidden; OnDownloadProgressChange shows it while a download runs.
         gameObject.SetActive(false);
     }
 
     void OnDownloadProgressChange(double progress, double max, bool finish)
     {
+        gameObject.SetActive(!finish);
+        text.text = GetSize(progress, max);
     }
 
     private string GetSize(double progress, double max)

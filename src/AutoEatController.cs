@@ -160,9 +160,9 @@ public class AutoEatController : Singleton<AutoEatController> {
 
         yield return new WaitForSeconds(2);
 
+        bool isFirst = true;
         while( true ) {
             float barValue = FoodController.Instance.Bar.Value;
-            bool isFirst = true;
             float diffFilled = 0f;
             int price = 0;
 
@@ -243,8 +243,7 @@ public class AutoEatController : Singleton<AutoEatController> {
 					moneyController.AddMoney(-price);
 				}
 				
-				// isFirst is reset at the top of every loop pass, so this branch runs on every
-				// purchase.
+				// isFirst is set once per meal, so progress is added on the first purchase only.
 				if( isFirst ) {
 					AchievementEvents.OnProgressAdd.Call( AchievementConditionTypes.MISK_EAT, 1 );
 					isFirst = false;

@@ -235,8 +235,8 @@ public class BagController : Singleton<BagController> {
 
         if (bagData == null)
         {
-            // A new record uses currentLevel while Load reads currentMainLevel.
-            bagData = new DBParametrData( 4600, LevelController.currentLevel);
+            // A new record uses currentMainLevel, the level Load reads.
+            bagData = new DBParametrData( 4600, LevelController.currentMainLevel);
 
             deserializedBagData = new DBBagData();
 

@@ -128,10 +128,10 @@ public class DogsController : Singleton<DogsController>
 
     public void SetChoisedDog(DogAnimation dog)
     {
-        // currentSkeleton is set first, so GetDog() returns dog and the save below is always
-        // skipped.
+        // The choice is compared with the previous one before it is set, so a new choice is saved.
+        var previous = GetDog();
         currentSkeleton = dog;
-        if (GetDog() == dog)
+        if (previous == dog)
         {
             return;
         }

@@ -26,6 +26,9 @@ public class ItemsController : Singleton<ItemsController>
     public AnimationClip hideByLightAnim;
     public AnimationClip showByLightAnim;
 
+    /// <summary>
+    /// Takes in the items placed in the location; those lying free are not contained.
+    /// </summary>
     void Start()
     {
         foreach (var item in FindObjectsOfType<ItemBehaviour>())
@@ -33,6 +36,10 @@ public class ItemsController : Singleton<ItemsController>
             if (!Items.Contains(item))
             {
                 Items.Add(item);
+            }
+            if (item.state == ItemBehaviour.ItemState.Free)
+            {
+                item.SetIsContainedFalse(false);
             }
         }
     }

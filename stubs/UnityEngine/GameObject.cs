@@ -152,6 +152,7 @@ namespace UnityEngine
         [SerializeField] private bool m_Enabled = true;
         internal bool awoken;
         internal bool started;
+        internal bool enableSent;
 
         public bool enabled
         {
@@ -160,10 +161,7 @@ namespace UnityEngine
             {
                 if (m_Enabled == value) return;
                 m_Enabled = value;
-                if (awoken && gameObject.activeInHierarchy)
-                {
-                    Host.Send(this, value ? "OnEnable" : "OnDisable");
-                }
+                if (awoken && gameObject.activeInHierarchy) Host.SetEnableState(this, value);
             }
         }
 

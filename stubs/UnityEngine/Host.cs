@@ -76,7 +76,21 @@ namespace UnityEngine
                 b.awoken = true;
                 Send(b, "Awake");
             }
-            if (b.enabled && !b.destroyed) Send(b, "OnEnable");
+            if (b.enabled && !b.destroyed && b.gameObject.activeInHierarchy) SetEnableState(b, true);
+        }
+
+        /// <summary>Sends OnEnable or OnDisable once for each change of the enabled state.</summary>
+        internal static void SetEnableState(Behaviour b, bool enabled)
+        {
+            if (b.enableSent == enabled) return;
+            b.enableSent = enabled;
+            Send(b, enabled ? "OnEnable" : "OnDisable");
+        }
+
+        /// <summary>Sends a message to every active behaviour, as Unity does for OnApplicationPause.</summary>
+        public static void SendToAll(string name, params object[] args)
+        {
+            foreach (var b in Behaviours()) Send(b, name, args);
         }
 
         internal static void ActivationChanged(GameObject go, bool active)
@@ -84,18 +98,20 @@ namespace UnityEngine
             if (building > 0) return;
             foreach (var b in go.components.OfType<Behaviour>().ToList())
             {
+                if (active != go.activeInHierarchy) return;
                 if (active)
                 {
                     Awaken(b);
                 }
                 else if (b.awoken)
                 {
-                    if (b.enabled) Send(b, "OnDisable");
+                    SetEnableState(b, false);
                     if (b is MonoBehaviour mb) StopCoroutines(mb);
                 }
             }
             foreach (var child in go.transform.children.ToList())
             {
+                if (active != go.activeInHierarchy) return;
                 if (child.gameObject.activeSelf) ActivationChanged(child.gameObject, active);
             }
         }
@@ -297,7 +313,7 @@ namespace UnityEngine
         {
             if (c is Behaviour b && b.awoken)
             {
-                if (b.enabled && c.gameObject.activeInHierarchy) Send(b, "OnDisable");
+                SetEnableState(b, false);
                 if (b is MonoBehaviour mb) StopCoroutines(mb);
                 Send(b, "OnDestroy");
             }
@@ -312,7 +328,7 @@ namespace UnityEngine
             {
                 if (c is Behaviour b && b.awoken)
                 {
-                    if (b.enabled && go.activeInHierarchy) Send(b, "OnDisable");
+                    SetEnableState(b, false);
                     if (b is MonoBehaviour mb) StopCoroutines(mb);
                 }
             }
