@@ -35,6 +35,12 @@ namespace UnityEngine
             return objects.Where(go => !go.destroyed && !go.isAsset).ToList();
         }
 
+        /// <summary>Every component of a type in the loaded scenes, inactive ones too (host-facing).</summary>
+        public static T[] FindAll<T>()
+        {
+            return SceneObjects().SelectMany(go => go.components).Where(c => !c.destroyed).OfType<T>().ToArray();
+        }
+
         /// <summary>Marks a tree as an asset (a prefab): it gets no messages and is only cloned.</summary>
         public static T MakeAsset<T>(T prefab) where T : Object
         {

@@ -1,0 +1,98 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Example;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Starts the game as the host does, in a fresh save folder, and restarts it on the same save.
+/// </summary>
+public class Player : IDisposable
+{
+    public readonly string SaveFolder = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+
+    public Player()
+    {
+        Restart();
+    }
+
+    /// <summary>A new start of the program: nothing survives but the save folder.</summary>
+    public void Restart()
+    {
+        Host.Reset();
+        ResetStatics();
+        UnityEngine.Random.InitState(1);
+        Application.persistentDataPath = SaveFolder;
+        Scenes.Register();
+        SceneManager.LoadScene(Scenes.MENU);
+        Run(1.5f);
+    }
+
+    private static void ResetStatics()
+    {
+        var flags = BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public;
+        typeof(DogsController).GetField("currentSkeleton", flags).SetValue(null, null);
+        typeof(DogsController).GetField("dogSave", flags).SetValue(null, null);
+        ((System.Collections.IList)typeof(DogsController).GetField("dogAnims", flags).GetValue(null)).Clear();
+        ((System.Collections.IList)typeof(DogsController).GetField("boughtDogsData", flags).GetValue(null)).Clear();
+        ((System.Collections.IDictionary)typeof(InGameAdController).GetField("cooldownEnd", flags).GetValue(null)).Clear();
+        typeof(BillingController).GetField("purchaseNow", flags).SetValue(null, false);
+        LoadingScreen.IS_LOADING_NOW = false;
+        BagController.CancelSell = false;
+        EnergyController.IsUnlimEnergyEnabled = false;
+        LevelController.currentLevel = LevelController.currentMainLevel = 1;
+    }
+
+    public void Run(float seconds)
+    {
+        Host.Run(seconds);
+    }
+
+    public void Tap(string button)
+    {
+        Scenes.Buttons[button]();
+        Host.Frame();
+    }
+
+    public string Text(string name)
+    {
+        return Host.FindAll<Text>().First(t => t.name == name).text;
+    }
+
+    public GameObject Find(string name)
+    {
+        return GameObject.Find(name);
+    }
+
+    /// <summary>Moves the dog as its movement code would, and lets the frames run.</summary>
+    public void PutDog(float x, float y, float seconds = 0.1f)
+    {
+        Find("Dog").transform.position = new Vector3(x, y);
+        Run(seconds);
+    }
+
+    /// <summary>Chooses the shown dog and loads the game scene.</summary>
+    public void StartGame()
+    {
+        Tap("start");
+        Run(0.5f);
+    }
+
+    public void Pause()
+    {
+        Host.SendToAll("OnApplicationPause", true);
+        Host.Frame();
+    }
+
+    public void Dispose()
+    {
+        Host.Reset();
+        if (Directory.Exists(SaveFolder)) Directory.Delete(SaveFolder, true);
+    }
+}
