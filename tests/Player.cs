@@ -17,13 +17,13 @@ public class Player : IDisposable
 {
     public readonly string SaveFolder = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
 
-    public Player()
+    public Player(float seconds = 1.5f)
     {
-        Restart();
+        Restart(seconds);
     }
 
     /// <summary>A new start of the program: nothing survives but the save folder.</summary>
-    public void Restart()
+    public void Restart(float seconds = 1.5f)
     {
         Host.Reset();
         ResetStatics();
@@ -31,7 +31,7 @@ public class Player : IDisposable
         Application.persistentDataPath = SaveFolder;
         Scenes.Register();
         SceneManager.LoadScene(Scenes.MENU);
-        Run(1.5f);
+        Run(seconds);
     }
 
     private static void ResetStatics()
@@ -82,6 +82,14 @@ public class Player : IDisposable
     {
         Tap("start");
         Run(0.5f);
+    }
+
+    /// <summary>Stores a parameter in the save, as an earlier run of the game would have.</summary>
+    public void SaveParam(int id, string value)
+    {
+        var param = DBController.Instance.GetParamData(id) ?? new DBParametrData(id);
+        param.StringValue = value;
+        DBController.Instance.AddObject(param);
     }
 
     public void Pause()

@@ -45,6 +45,11 @@ namespace SmartLocalization.Editor
         public string localizedKey;
         public Text textObject;
 
+        private void Awake()
+        {
+            if (textObject == null) textObject = GetComponent<Text>();
+        }
+
         private void OnEnable()
         {
             if (!string.IsNullOrEmpty(localizedKey)) ApplyText();
@@ -59,7 +64,6 @@ namespace SmartLocalization.Editor
 
         private void ApplyText()
         {
-            if (textObject == null) textObject = GetComponent<Text>();
             textObject.text = LanguageManager.Instance.GetTextValue(localizedKey);
         }
     }
