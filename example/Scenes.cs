@@ -311,14 +311,14 @@ namespace Example
             go.AddComponent<Rigidbody2D>();
             go.AddComponent<SpriteRenderer>();
             Rocket = go.AddComponent<RocketBehaviour>();
-            Rocket.Explosion = Go("RocketFire", go.transform);
-            Rocket.Explosion.SetActive(false);
             var flying = Go("RocketFlying", go.transform);
             flying.AddComponent<Rigidbody2D>();
             Box(flying, 0.4f, 0.4f, false);
             Rocket.Move = flying.AddComponent<RocketPartBehaviour>();
             Rocket.Move.Parent = Rocket;
             flying.SetActive(false);
+            Rocket.Explosion = Go("RocketFire", go.transform);
+            Rocket.Explosion.SetActive(false);
             Rocket.SpeedX = 6;
             Asset(Rocket);
 
