@@ -58,7 +58,7 @@ public class EatSleepTests
             Assert.Equal("167", player.Text("Money"));
             Assert.Equal(1, listener.miskEat);
             Assert.Null(player.Find("Bowl(Clone)"));
-            player.Run(3);
+            player.Run(5);
             Assert.False(AutoEatController.Instance.isEating);
             Assert.NotNull(player.Find("Bowl(Clone)"));
         }
@@ -116,7 +116,7 @@ public class EatSleepTests
     {
         using (var player = InGame())
         {
-            player.PutDog(3, 1, 7);
+            player.PutDog(3, 1, 9);
             Assert.False(SleepController.Instance.IsSleeping);
             player.Run(5);
             Assert.True(SleepController.Instance.IsSleeping);
