@@ -6,12 +6,6 @@ using Xunit;
 
 public class BagTests
 {
-    private static Player InGame()
-    {
-        var player = new Player();
-        player.StartGame();
-        return player;
-    }
 
     private static ItemBehaviour Spawn(LocationItemData data, float x, float y)
     {
@@ -26,7 +20,7 @@ public class BagTests
     [Fact]
     public void TouchingItemsPutsThemInTheBagUntilItIsFull()
     {
-        using (var player = InGame())
+        using (var player = Player.InGame())
         {
             var boot = player.Find("Boot").GetComponent<ItemBehaviour>();
             player.PutDog(-1.5f, 1, 1.5f);
@@ -56,7 +50,7 @@ public class BagTests
     [Fact]
     public void EachItemKindGivesItsRewardAndIsRemoved()
     {
-        using (var player = InGame())
+        using (var player = Player.InGame())
         {
             player.PutDog(-4.5f, 1, 1.5f);
             Assert.Equal("105", player.Text("Money"));
@@ -81,7 +75,7 @@ public class BagTests
     [Fact]
     public void SellingAtTheTrashPaysEachItemAndMovingAwayStopsIt()
     {
-        using (var player = InGame())
+        using (var player = Player.InGame())
         {
             player.PutDog(-1.5f, 1, 1.5f);
             player.PutDog(1, 1, 1.5f);
@@ -110,7 +104,7 @@ public class BagTests
     [Fact]
     public void ShrinkingTheBagDropsTheNewestItemsAndAnUpgradeRefreshesTheBar()
     {
-        using (var player = InGame())
+        using (var player = Player.InGame())
         {
             player.PutDog(-1.5f, 1, 1.5f);
             player.PutDog(1, 1, 1.5f);
@@ -132,7 +126,7 @@ public class BagTests
     [Fact]
     public void DeathThrowsTheBagOutAndForgetsDestroyedItems()
     {
-        using (var player = InGame())
+        using (var player = Player.InGame())
         {
             player.PutDog(-1.5f, 1, 1.5f);
             player.PutDog(1, 1, 1.5f);
@@ -154,7 +148,7 @@ public class BagTests
     [Fact]
     public void PausingSavesTheBagAndARestartRestoresItsOrder()
     {
-        using (var player = InGame())
+        using (var player = Player.InGame())
         {
             player.PutDog(1, 1, 1.5f);
             player.PutDog(-1.5f, 1, 1.5f);
@@ -173,7 +167,7 @@ public class BagTests
     [Fact]
     public void ItemsAndKeysSaveOnlyWhenMoved()
     {
-        using (var player = InGame())
+        using (var player = Player.InGame())
         {
             var file = Path.Combine(player.SaveFolder, "save.json");
             var key = player.Find("Key").GetComponent<KeyBehaviour>();
@@ -196,7 +190,7 @@ public class BagTests
     [Fact]
     public void ReleasedItemsShowThemselvesAndLightAndEnergyHideThem()
     {
-        using (var player = InGame())
+        using (var player = Player.InGame())
         {
             var buried = player.Find("BuriedBoot").GetComponent<ItemBehaviour>();
             var map = player.Find("BuriedMap").GetComponent<ItemBehaviour>();
@@ -225,7 +219,7 @@ public class BagTests
     [Fact]
     public void ClearDestroysTheBagItems()
     {
-        using (var player = InGame())
+        using (var player = Player.InGame())
         {
             player.PutDog(-1.5f, 1, 1.5f);
             var boot = BagController.Instance.GetItemsList().Single();

@@ -19,17 +19,11 @@ public class ProgressListener : MonoBehaviour
 
 public class EatSleepTests
 {
-    private static Player InGame()
-    {
-        var player = new Player();
-        player.StartGame();
-        return player;
-    }
 
     [Fact]
     public void StartLoadBringsUpTheGameSceneWithItsBars()
     {
-        using (var player = InGame())
+        using (var player = Player.InGame())
         {
             Assert.False(LoadingScreen.IS_LOADING_NOW);
             Assert.Equal("100", player.Text("Money"));
@@ -41,7 +35,7 @@ public class EatSleepTests
     [Fact]
     public void DogIdleAtTheFoodSpotEatsOnceThenLeavesABowl()
     {
-        using (var player = InGame())
+        using (var player = Player.InGame())
         {
             var listener = new GameObject("Listener").AddComponent<ProgressListener>();
             player.PutDog(3, 1, 2);
@@ -67,7 +61,7 @@ public class EatSleepTests
     [Fact]
     public void WithTooFewCoinsNoTimerStartsAndTheCloudShowsOncePerStay()
     {
-        using (var player = InGame())
+        using (var player = Player.InGame())
         {
             MoneyController.Instance.AddMoney(-95);
             player.PutDog(3, 1, 4);
@@ -85,7 +79,7 @@ public class EatSleepTests
     [Fact]
     public void MovingOrOpeningAWindowStopsTheMeal()
     {
-        using (var player = InGame())
+        using (var player = Player.InGame())
         {
             player.PutDog(3, 1, 3);
             Assert.True(AutoEatController.Instance.isEating);
@@ -101,7 +95,7 @@ public class EatSleepTests
     [Fact]
     public void DogSleepsInTheKennelUnlessItLeaves()
     {
-        using (var player = InGame())
+        using (var player = Player.InGame())
         {
             player.PutDog(-3, 1, 3);
             player.PutDog(0, 1, 3);
@@ -114,7 +108,7 @@ public class EatSleepTests
     [Fact]
     public void AMealEndedByAFullBarPutsTheDogToSleepAfterTheTimeout()
     {
-        using (var player = InGame())
+        using (var player = Player.InGame())
         {
             player.PutDog(3, 1, 9);
             Assert.False(SleepController.Instance.IsSleeping);
@@ -126,7 +120,7 @@ public class EatSleepTests
     [Fact]
     public void DeathDuringAMealStopsIt()
     {
-        using (var player = InGame())
+        using (var player = Player.InGame())
         {
             player.PutDog(3, 1, 3);
             Assert.True(AutoEatController.Instance.isEating);
@@ -142,11 +136,8 @@ public class EatSleepTests
     [InlineData(2274, 0.25f)]
     public void FoodCostDependsOnTheStoredGameVersion(int version, float cost)
     {
-        using (var player = new Player())
+        using (Player.OnVersion(version))
         {
-            Directory.CreateDirectory(player.SaveFolder);
-            File.WriteAllText(Path.Combine(player.SaveFolder, "save.json"), "{\"GameVersion\":" + version + "}");
-            player.Restart();
             Assert.Equal(cost, AutoEatController.FOOD_COST);
         }
     }
@@ -154,7 +145,7 @@ public class EatSleepTests
     [Fact]
     public void CanEatPricesTheWholeMaxUpToThreeQuartersFullAndOnlyTheRestAbove()
     {
-        using (var player = InGame())
+        using (var player = Player.InGame())
         {
             var eat = AutoEatController.Instance;
             MoneyController.Instance.AddMoney(-1);
@@ -172,7 +163,7 @@ public class EatSleepTests
     [Fact]
     public void SlowSleepIsHeldByAPendingMealAMealItsEndAndTheTimer()
     {
-        using (var player = InGame())
+        using (var player = Player.InGame())
         {
             var eat = AutoEatController.Instance;
             Assert.True(eat.CanSlowSleep());

@@ -22,6 +22,27 @@ public class Player : IDisposable
         Restart(seconds);
     }
 
+    /// <summary>Starts the game on a save written by the given game version (0: a new save).</summary>
+    public static Player OnVersion(int version)
+    {
+        var player = new Player();
+        if (version != 0)
+        {
+            Directory.CreateDirectory(player.SaveFolder);
+            File.WriteAllText(Path.Combine(player.SaveFolder, "save.json"), "{\"GameVersion\":" + version + "}");
+            player.Restart();
+        }
+        return player;
+    }
+
+    /// <summary>Starts the game and goes from the menu into the game scene with the default dog.</summary>
+    public static Player InGame(int version = 0)
+    {
+        var player = OnVersion(version);
+        player.StartGame();
+        return player;
+    }
+
     /// <summary>A new start of the program: nothing survives but the save folder.</summary>
     public void Restart(float seconds = 1.5f)
     {

@@ -6,25 +6,13 @@ using Xunit;
 
 public class UseableTests
 {
-    private static Player InGame(int version = 0)
-    {
-        var player = new Player();
-        if (version != 0)
-        {
-            Directory.CreateDirectory(player.SaveFolder);
-            File.WriteAllText(Path.Combine(player.SaveFolder, "save.json"), "{\"GameVersion\":" + version + "}");
-            player.Restart();
-        }
-        player.StartGame();
-        return player;
-    }
 
     [Theory]
     [InlineData(2274, 90)]
     [InlineData(2260, 80)]
     public void PotionHealsOnceAndDestroysItself(int version, float health)
     {
-        using (var player = InGame(version))
+        using (var player = Player.InGame(version))
         {
             HealthController.Instance.AddHealth(-100);
             player.Tap("potion");
@@ -38,7 +26,7 @@ public class UseableTests
     [Fact]
     public void LighterFlickersInItsBoundsAndGoesOutForGoodWhenMovedOnTheGround()
     {
-        using (var player = InGame())
+        using (var player = Player.InGame())
         {
             player.Tap("lighter");
             var lighter = Object.FindObjectsOfType<LighterBehaviour>().Single();
@@ -65,7 +53,7 @@ public class UseableTests
     [Fact]
     public void PointerGoesBackToTheInventoryFromItsReturnButton()
     {
-        using (var player = InGame())
+        using (var player = Player.InGame())
         {
             player.Tap("pointer");
             player.Run(0.1f);
@@ -86,7 +74,7 @@ public class UseableTests
     [Fact]
     public void TntCountsDownThenBlowsUpTheBlocksAroundIt()
     {
-        using (var player = InGame())
+        using (var player = Player.InGame())
         {
             player.Tap("tnt");
             Assert.Empty(Object.FindObjectsOfType<TNTBehaviour>());
@@ -110,7 +98,7 @@ public class UseableTests
     [Fact]
     public void SavedTntResumesItsCountdownAfterARestart()
     {
-        using (var player = InGame())
+        using (var player = Player.InGame())
         {
             player.PutDog(2, -1);
             player.Tap("tnt");
@@ -131,7 +119,7 @@ public class UseableTests
     [Fact]
     public void TutorialStepOtherThanExplodeHoldsTheCount()
     {
-        using (var player = InGame())
+        using (var player = Player.InGame())
         {
             var tutorial = new GameObject("Tutorial").AddComponent<TutorialSceneController>();
             tutorial.steps.Add(new TutorialSceneEntry { type = TutorialSceneTypes.LOW_FOOD });
@@ -150,7 +138,7 @@ public class UseableTests
     [Fact]
     public void RocketLaunchesAfterItsEffectAndBlowsUpTheFirstBlockItHits()
     {
-        using (var player = InGame())
+        using (var player = Player.InGame())
         {
             player.Tap("rocket");
             Assert.Empty(Object.FindObjectsOfType<RocketBehaviour>());
@@ -174,7 +162,7 @@ public class UseableTests
     [Fact]
     public void RocketHitsAreCheckedBlockEnemyStoneTopWall()
     {
-        using (var player = InGame())
+        using (var player = Player.InGame())
         {
             player.PutDog(2, -1);
             RocketBehaviour Launch()
@@ -223,14 +211,14 @@ public class UseableTests
     [Fact]
     public void EyeBarFillsFromTheDogsDepthAndIsHiddenForOldSaves()
     {
-        using (var player = InGame())
+        using (var player = Player.InGame())
         {
             var eye = Object.FindObjectsOfType<EyeProgressBar>().Single();
             Assert.Equal(1, eye.Value);
             player.PutDog(2, -17.5f);
             Assert.Equal(0.5f, eye.Value, 3);
         }
-        using (var player = InGame(2255))
+        using (var player = Player.InGame(2255))
         {
             Assert.Null(player.Find("EyePanel"));
         }

@@ -40,12 +40,6 @@ public class TestComics : AbstractComics
 
 public class WindowAndComponentTests
 {
-    private static Player InGame()
-    {
-        var player = new Player();
-        player.StartGame();
-        return player;
-    }
 
     private static string Log(Action action)
     {
@@ -60,7 +54,7 @@ public class WindowAndComponentTests
     [Fact]
     public void EnergyWindowShowsGivesFreeEnergyForAnAdAndCloses()
     {
-        using (var player = InGame())
+        using (var player = Player.InGame())
         {
             player.Tap("energy");
             var window = player.Find("EnergyWindow").GetComponent<EnergyWindow>();
@@ -97,7 +91,7 @@ public class WindowAndComponentTests
     [Fact]
     public void EnergyTimerShowsHoursMinutesAndSecondsRoundedUp()
     {
-        using (var player = InGame())
+        using (var player = Player.InGame())
         {
             player.Tap("energy");
             var window = player.Find("EnergyWindow").GetComponent<EnergyWindow>();
@@ -114,7 +108,7 @@ public class WindowAndComponentTests
     [Fact]
     public void PauseKeepsTheWindowOpenDuringAPurchase()
     {
-        using (var player = InGame())
+        using (var player = Player.InGame())
         {
             player.Tap("energy");
             player.Tap("buy_energy");
@@ -138,7 +132,7 @@ public class WindowAndComponentTests
     [Fact]
     public void AchievementEventsReachTheHandlersOfActiveObjectsOnly()
     {
-        using (var player = InGame())
+        using (var player = Player.InGame())
         {
             var listener = new GameObject("Listener").AddComponent<AchievementListener>();
             var inactive = new GameObject("Inactive").AddComponent<AchievementListener>();
@@ -162,7 +156,7 @@ public class WindowAndComponentTests
     [Fact]
     public void WearsChangeTheDogsParametersFromVersion2256()
     {
-        using (var player = InGame())
+        using (var player = Player.InGame())
         {
             BuffType? changed = null;
             BuffController.onChangeBuff += b => changed = b;
@@ -175,12 +169,8 @@ public class WindowAndComponentTests
             Assert.Equal(new[] { 0, 0, 0, 0 }, new[] { wearParams.Food, wearParams.HP, wearParams.Eye, wearParams.Bag });
             Assert.Equal(BuffType.BAG_MAX, changed);
         }
-        using (var player = new Player())
+        using (Player.InGame(2255))
         {
-            Directory.CreateDirectory(player.SaveFolder);
-            File.WriteAllText(Path.Combine(player.SaveFolder, "save.json"), "{\"GameVersion\":2255}");
-            player.Restart();
-            player.StartGame();
             WearController.Instance.SetWearState(Scenes.Wears[0].ItemGUIDString, WearState.Used);
             Assert.Equal(0, DogWearParamsController.Instance.Food);
         }
@@ -189,7 +179,7 @@ public class WindowAndComponentTests
     [Fact]
     public void ComicsStopGameTimeReportThemselvesAndRunOnUnscaledTime()
     {
-        using (var player = InGame())
+        using (var player = Player.InGame())
         {
             var go = new GameObject("Comics1");
             go.SetActive(false);
@@ -229,7 +219,7 @@ public class WindowAndComponentTests
     [Fact]
     public void SmallComponentsDoTheirOneJob()
     {
-        using (var player = InGame())
+        using (var player = Player.InGame())
         {
             var npc = player.Find("ShopWorker").GetComponent<NPCSounder>();
             npc.audio.loop = true;
