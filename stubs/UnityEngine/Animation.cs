@@ -1,7 +1,6 @@
 // Stand-in for Unity's Animation (legacy), AnimationState, Animator and AudioSource: named clips
 // with a length play for that long in scaled time and call their animation events by name;
 // an AudioSource plays for its clip's length in unscaled time.
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -18,7 +17,7 @@ namespace UnityEngine
         public float length { get { return clip.length; } }
     }
 
-    public sealed class Animation : Behaviour, IEnumerable, IEngineUpdate
+    public sealed class Animation : Behaviour, IEngineUpdate
     {
         [SerializeField] private AnimationClip m_Clip;
         [SerializeField] private List<AnimationClip> m_Clips = new List<AnimationClip>();
@@ -108,24 +107,8 @@ namespace UnityEngine
                     SendMessage(e.functionName);
                 }
                 s.lastTime = s.time;
-                if (s.time >= s.clip.length)
-                {
-                    if (s.clip.wrapMode == WrapMode.Loop)
-                    {
-                        s.time = 0;
-                        s.lastTime = -1;
-                    }
-                    else
-                    {
-                        s.playing = false;
-                    }
-                }
+                if (s.time >= s.clip.length) s.playing = false;
             }
-        }
-
-        public IEnumerator GetEnumerator()
-        {
-            return States.GetEnumerator();
         }
     }
 

@@ -63,8 +63,6 @@ namespace UnityEngine
 
         public float length { get; private set; }
 
-        public WrapMode wrapMode { get; set; }
-
         public void AddEvent(AnimationEvent evt)
         {
             events.Add(evt);
@@ -74,13 +72,6 @@ namespace UnityEngine
         {
             get { return events; }
         }
-    }
-
-    public enum WrapMode
-    {
-        Default = 0,
-        Once = 1,
-        Loop = 2
     }
 
     public class Renderer : Component

@@ -78,18 +78,6 @@ namespace UnityEngine
             return default(T);
         }
 
-        public T GetComponentInChildren<T>()
-        {
-            var own = GetComponent<T>();
-            if (own != null) return own;
-            foreach (var child in transform.children)
-            {
-                var found = child.gameObject.GetComponentInChildren<T>();
-                if (found != null) return found;
-            }
-            return default(T);
-        }
-
         public T AddComponent<T>() where T : Component
         {
             return (T)AddComponent(typeof(T));
@@ -133,11 +121,6 @@ namespace UnityEngine
             return go.GetComponent<T>();
         }
 
-        public T GetComponentInChildren<T>()
-        {
-            return go.GetComponentInChildren<T>();
-        }
-
         public void SendMessage(string methodName)
         {
             foreach (var c in go.components.OfType<MonoBehaviour>().ToList())
@@ -163,11 +146,6 @@ namespace UnityEngine
                 m_Enabled = value;
                 if (awoken && gameObject.activeInHierarchy) Host.SetEnableState(this, value);
             }
-        }
-
-        public bool isActiveAndEnabled
-        {
-            get { return m_Enabled && gameObject.activeInHierarchy; }
         }
     }
 

@@ -60,11 +60,6 @@ namespace UnityEngine
             sleeping = true;
         }
 
-        public bool IsSleeping()
-        {
-            return sleeping;
-        }
-
         internal void Move(float dt)
         {
             if (m_IsKinematic || sleeping) return;

@@ -1,11 +1,10 @@
 // Stand-in for UnityEngine.Transform and RectTransform (Unity engine). Positions add up along
 // the parents; rotation and scale do not change positions.
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal Transform parentField;
         internal readonly List<Transform> children = new List<Transform>();
@@ -75,15 +74,6 @@ namespace UnityEngine
             return children[index];
         }
 
-        public Transform Find(string name)
-        {
-            return children.Find(t => t.name == name);
-        }
-
-        public IEnumerator GetEnumerator()
-        {
-            return children.GetEnumerator();
-        }
     }
 
     public sealed class RectTransform : Transform
