@@ -166,7 +166,7 @@ namespace Example
                 Wear("Scarf", "7b2e0000-0000-4000-8000-000000000002", "neck", "scarf", null, 0),
             };
 
-            BoneData = ItemData("BoneData", "8c3f0000-0000-4000-8000-000000000001", new Collection { name = "Bones" }, false, 10, 10);
+            BoneData = ItemData("BoneData", "8c3f0000-0000-4000-8000-000000000001", new Collection(), false, 10, 10);
             BootData = ItemData("BootData", "8c3f0000-0000-4000-8000-000000000002", null, false, 4, 6);
             MapPieceData = ItemData("MapPieceData", "8c3f0000-0000-4000-8000-000000000003", null, true, 0, 0);
             ItemPrefab = Asset(Item<ItemBehaviour>("Item"));

@@ -12,8 +12,7 @@ public class BuffController : Singleton<BuffController>
 
     public int GetBagMaxMofidy()
     {
-        var wears = DogWearParamsController.Instance;
-        return bagMaxModify + (wears != null ? wears.Bag : 0);
+        return bagMaxModify + DogWearParamsController.Instance.Bag;
     }
 
     /// <summary>
@@ -21,8 +20,7 @@ public class BuffController : Singleton<BuffController>
     /// </summary>
     public float GetDogLightModify()
     {
-        var wears = DogWearParamsController.Instance;
-        return 1f + (wears != null ? wears.Eye : 0) / 10f;
+        return 1f + DogWearParamsController.Instance.Eye / 10f;
     }
 
     public float GetSellItemGoldModify()

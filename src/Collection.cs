@@ -4,5 +4,4 @@
 [System.Serializable]
 public class Collection
 {
-    public string name;
 }

@@ -1,5 +1,4 @@
 [System.Serializable]
 public class ComicsEntry
 {
-    public ComicsImageEntry[] images;
 }

@@ -7,7 +7,7 @@ public class ItemLightTrigger : MonoBehaviour
 {
     void Start()
     {
-        var item = GetComponent<ItemBehaviour>() ?? transform.parent.GetComponent<ItemBehaviour>();
+        var item = transform.parent.GetComponent<ItemBehaviour>();
         if (LightController.Instance != null && item.state == ItemBehaviour.ItemState.Underground)
         {
             LightController.Instance.LookOnItem(item);

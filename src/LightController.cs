@@ -72,6 +72,6 @@ public class LightController : Singleton<LightController>
         {
             return true;
         }
-        return lights.Any(l => l != null && l.IsLightActive() && Vector3.Distance(position, l.transform.position) <= l.FactRange);
+        return lights.Any(l => l.IsLightActive() && Vector3.Distance(position, l.transform.position) <= l.FactRange);
     }
 }

@@ -77,8 +77,7 @@ public class Player : IDisposable
 
     public void Tap(string button)
     {
-        Scenes.Buttons[button]();
-        Host.Frame();
+        Program.Run(new[] { "tap", button });
     }
 
     public string Text(string name)
@@ -115,8 +114,7 @@ public class Player : IDisposable
 
     public void Pause()
     {
-        Host.SendToAll("OnApplicationPause", true);
-        Host.Frame();
+        Program.Run(new[] { "pause" });
     }
 
     public void Dispose()

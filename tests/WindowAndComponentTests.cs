@@ -137,7 +137,7 @@ public class WindowAndComponentTests
             var listener = new GameObject("Listener").AddComponent<AchievementListener>();
             var inactive = new GameObject("Inactive").AddComponent<AchievementListener>();
             inactive.gameObject.SetActive(false);
-            var stage = new AchievementStage { index = 2 };
+            var stage = new AchievementStage();
             AchievementEvents.OnProgressAdd.Call(AchievementConditionTypes.MISK_EAT, 0.5f);
             AchievementEvents.OnCompleteAchievementStage.Call(stage);
             AchievementEvents.OnCloseAwardWindow.Call(null);

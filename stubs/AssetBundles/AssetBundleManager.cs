@@ -10,27 +10,10 @@ using Object = UnityEngine.Object;
 
 namespace AssetBundles
 {
-    public abstract class AssetBundleLoadOperation : IEnumerator
+    public abstract class AssetBundleLoadAssetsOperation
     {
-        public object Current
-        {
-            get { return null; }
-        }
-
-        public bool MoveNext()
-        {
-            return !IsDone();
-        }
-
-        public void Reset()
-        {
-        }
-
         public abstract bool IsDone();
-    }
 
-    public abstract class AssetBundleLoadAssetsOperation : AssetBundleLoadOperation
-    {
         public abstract List<T> GetList<T>() where T : Object;
     }
 
@@ -69,7 +52,7 @@ namespace AssetBundles
         }
     }
 
-    public class AssetBundleManager : MonoBehaviour
+    public class AssetBundleManager
     {
         internal class Bundle
         {

@@ -18,7 +18,7 @@ namespace ExEvent
                     foreach (var method in type.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     {
                         var handler = method.GetCustomAttribute<ExEventHandler>();
-                        if (handler == null || handler.type != e.GetType() || (handler.onlyIfEnabled && !target.enabled)) continue;
+                        if (handler == null || handler.type != e.GetType()) continue;
                         try
                         {
                             method.Invoke(target, new object[] { e });
@@ -37,12 +37,10 @@ namespace ExEvent
     public class ExEventHandler : Attribute
     {
         public readonly Type type;
-        public readonly bool onlyIfEnabled;
 
-        public ExEventHandler(Type type, bool onlyIfEnabled = false)
+        public ExEventHandler(Type type)
         {
             this.type = type;
-            this.onlyIfEnabled = onlyIfEnabled;
         }
     }
 }

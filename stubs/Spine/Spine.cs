@@ -119,34 +119,24 @@ namespace Spine.Unity
         }
     }
 
-    public class SkeletonRenderer : MonoBehaviour
+    public class SkeletonAnimation : MonoBehaviour
     {
         public SkeletonDataAsset skeletonDataAsset;
         public Skeleton skeleton;
-        protected bool valid;
+        public AnimationState state;
+        private bool valid;
 
-        public virtual void Initialize(bool overwrite)
+        public void Initialize(bool overwrite)
         {
             if (valid && !overwrite) return;
             valid = skeletonDataAsset != null;
             skeleton = valid ? new Skeleton() : null;
+            state = valid ? new AnimationState(skeletonDataAsset.GetSkeletonData(false)) : null;
         }
 
-        protected virtual void Awake()
+        private void Awake()
         {
             Initialize(false);
-        }
-    }
-
-    public class SkeletonAnimation : SkeletonRenderer
-    {
-        public AnimationState state;
-
-        public override void Initialize(bool overwrite)
-        {
-            if (valid && !overwrite) return;
-            base.Initialize(overwrite);
-            state = valid ? new AnimationState(skeletonDataAsset.GetSkeletonData(false)) : null;
         }
 
         /// <summary>The animation on track 0; setting it plays that animation looping, null clears it.</summary>
@@ -165,7 +155,7 @@ namespace Spine.Unity
             }
         }
 
-        protected virtual void Update()
+        private void Update()
         {
             if (state != null) state.Update(Time.deltaTime);
         }

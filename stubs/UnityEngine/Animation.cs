@@ -93,6 +93,7 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>Would apply the current pose at once; placeholder art has no pose.</summary>
         public void Sample()
         {
         }

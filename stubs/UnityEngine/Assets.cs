@@ -13,11 +13,7 @@ namespace UnityEngine
     {
     }
 
-    public class Texture : Object
-    {
-    }
-
-    public sealed class Texture2D : Texture
+    public sealed class Texture2D : Object
     {
     }
 
@@ -36,23 +32,15 @@ namespace UnityEngine
         }
     }
 
-    public class Motion : Object
-    {
-    }
-
     public sealed class AnimationEvent
     {
         public float time;
         public string functionName;
     }
 
-    public sealed class AnimationClip : Motion
+    public sealed class AnimationClip : Object
     {
         private readonly List<AnimationEvent> events = new List<AnimationEvent>();
-
-        public AnimationClip()
-        {
-        }
 
         /// <summary>A blank clip of the given length (a clip file would give its curves).</summary>
         public AnimationClip(string name, float length)

@@ -24,10 +24,6 @@ namespace UnityEngine
             this.name = name;
             Attach(components.Contains(typeof(RectTransform)) ? new RectTransform() : new Transform());
             Host.Register(this);
-            foreach (var type in components.Where(t => !typeof(Transform).IsAssignableFrom(t)))
-            {
-                AddComponent(type);
-            }
         }
 
         internal void Attach(Component c)
@@ -183,11 +179,7 @@ namespace UnityEngine
         }
     }
 
-    public class YieldInstruction
-    {
-    }
-
-    public sealed class Coroutine : YieldInstruction
+    public sealed class Coroutine
     {
         internal MonoBehaviour owner;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
@@ -198,7 +190,7 @@ namespace UnityEngine
         internal Coroutine waitFor;
     }
 
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed class WaitForSeconds
     {
         internal readonly float seconds;
 
@@ -208,7 +200,7 @@ namespace UnityEngine
         }
     }
 
-    public sealed class WaitForEndOfFrame : YieldInstruction
+    public sealed class WaitForEndOfFrame
     {
     }
 }
