@@ -61,6 +61,12 @@ namespace Example
                         Console.WriteLine("No button " + words[1] + "; buttons: " + string.Join(", ", Scenes.Buttons.Keys));
                         break;
                     }
+                    var hidden = Scenes.Hidden(words[1]);
+                    if (hidden != null)
+                    {
+                        Console.WriteLine("The " + words[1] + " button " + hidden);
+                        break;
+                    }
                     button();
                     Frames(1);
                     break;
@@ -74,7 +80,14 @@ namespace Example
                         Console.WriteLine("No object " + words[1]);
                         break;
                     }
-                    go.transform.position = new Vector3(Number(words[2]), Number(words[3]));
+                    var x = Number(words[2]);
+                    if (go.GetComponent<PlayerMovement>() != null && x != go.transform.position.x)
+                    {
+                        // The dog turns the way it moves, as its movement code would.
+                        var scale = go.transform.localScale;
+                        go.transform.localScale = new Vector3(x < go.transform.position.x ? -Mathf.Abs(scale.x) : Mathf.Abs(scale.x), scale.y, scale.z);
+                    }
+                    go.transform.position = new Vector3(x, Number(words[3]));
                     Frames(2);
                     break;
                 case "wait":

@@ -29,6 +29,12 @@ namespace Example
         /// <summary>The buttons of the loaded scene, by the name the host's "tap" uses.</summary>
         public static readonly Dictionary<string, Action> Buttons = new Dictionary<string, Action>();
 
+        /// <summary>The object of each button that has one in the scene (null when there is none).</summary>
+        public static readonly Dictionary<string, Func<GameObject>> ButtonObjects = new Dictionary<string, Func<GameObject>>();
+
+        /// <summary>A screen that covers every button of the scene while it is shown.</summary>
+        public static GameObject Blocker;
+
         public static List<DogAnimation> Dogs;
         public static List<WearBehaviour> Wears;
         public static ItemBehaviour ItemPrefab;
@@ -337,6 +343,8 @@ namespace Example
         private static Transform Common()
         {
             Buttons.Clear();
+            ButtonObjects.Clear();
+            Blocker = null;
             if (!DBController.Instance)
             {
                 var db = Go("DB");
@@ -402,10 +410,14 @@ namespace Example
             chooser.buttonText = Label("StartButtonText", startButton.transform).gameObject.AddComponent<LocalizedText>();
             chooser.rightButtonAnimation = Anim(Ui("NextButton", canvas), Clip("universalClickButton", 0.2f));
             chooser.leftButtonAnimation = Anim(Ui("PrevButton", canvas), Clip("universalClickButton", 0.2f));
+            ButtonObjects["next"] = () => chooser.rightButtonAnimation.gameObject;
+            ButtonObjects["prev"] = () => chooser.leftButtonAnimation.gameObject;
+            ButtonObjects["start"] = () => startButton;
             Set(chooser, "_fontText", textFont);
             Set(chooser, "_fontPrice", priceFont);
             chooser.bgBlocker = Ui("PurchaseBlocker", canvas);
             chooser.bgBlocker.SetActive(false);
+            Blocker = chooser.bgBlocker;
 
             var indicator = Label("LoadingIndicator", canvas);
             indicator.gameObject.AddComponent<AssetBundleLoadIndicator>();
@@ -489,7 +501,11 @@ namespace Example
             window.Mintext = Label("EnergyMinText", windowGo.transform, "min");
             window.windowAnimation = Anim(windowGo, Clip("ShowEnergyWindow", 0.5f), Clip("HideEnergyWindow", 0.5f, "OnHide", 0.5f));
             window.closeButtonAnimation = Anim(Ui("CloseButton", windowGo.transform), Clip("In", 0.3f), Clip("Out", 0.3f));
-            Set(window, "_freeEnergyButton", Ui("FreeEnergyButton", windowGo.transform));
+            var freeEnergyButton = Ui("FreeEnergyButton", windowGo.transform);
+            Set(window, "_freeEnergyButton", freeEnergyButton);
+            ButtonObjects["free_energy"] = () => freeEnergyButton;
+            ButtonObjects["buy_energy"] = () => window.PriceButton.gameObject;
+            ButtonObjects["close_energy"] = () => window.closeButtonAnimation.gameObject;
             windowGo.SetActive(false);
 
             var dog = Go("Dog", null, 0, 1);
@@ -578,6 +594,14 @@ namespace Example
             PlaceItem("Key", null, -1, -1, ItemBehaviour.ItemState.Free, KeyPrefab);
             PlaceItem("BuriedBoot", BootData, 3, -1, ItemBehaviour.ItemState.Underground);
             PlaceItem("BuriedMap", MapPieceData, 1, -1, ItemBehaviour.ItemState.Underground);
+            var useablesLying = new[] { (Potion, 8f, 1f), (Lighter, 9f, 1f), (Pointer, 10f, 1f), (Rocket, 11f, 1f), ((AbstractItem)Tnt, 2f, -2f) };
+            foreach (var (useable, x, y) in useablesLying)
+            {
+                var lying = PlaceItem(null, null, x, y, ItemBehaviour.ItemState.Free);
+                lying.IsUseableItem = true;
+                lying.InitAsUseable(useable);
+                items.useableItemsBehaviour.Add(lying);
+            }
 
             var bag = Go("Bag").AddComponent<BagController>();
             bag.BagBar = Bar("BagBar", canvas);
@@ -608,6 +632,7 @@ namespace Example
             var sellButton = trash.AddComponent<TrashButtonTrigger>();
             sellButton.button = Ui("SellButton", canvas);
             sellButton.button.SetActive(false);
+            ButtonObjects["sell"] = () => sellButton.button;
             var worker = Go("ShopWorker", null, 7, 2);
             var talk = worker.AddComponent<NPCSounder>();
             talk.audio = worker.AddComponent<AudioSource>();
@@ -629,6 +654,7 @@ namespace Example
             Buttons["close_energy"] = window.Hide;
             Buttons["sell"] = bag.RemoveAllFromBag;
             Buttons["return"] = () => Object.FindObjectsOfType<ReturnToBagButtonBehaviour>().First().OnClick();
+            ButtonObjects["return"] = () => Object.FindObjectsOfType<ReturnToBagButtonBehaviour>().FirstOrDefault()?.gameObject;
             Buttons["potion"] = () => Use(Potion);
             Buttons["lighter"] = () => Use(Lighter);
             Buttons["pointer"] = () => Use(Pointer);
@@ -636,10 +662,25 @@ namespace Example
             Buttons["rocket"] = () => Use(Rocket);
         }
 
-        /// <summary>An item panel button: uses the item, which may refuse.</summary>
+        /// <summary>An item panel button: uses the item from its inventory slot; the item may refuse.</summary>
         private static void Use(AbstractItem item)
         {
-            Debug.Log(item.name + (item.ClickFromPanel() ? " used" : " cannot be used here"));
+            if (!InventoryItemsController.Instance.slots.Contains(item.gameObject))
+            {
+                Debug.Log("No " + item.name + " in the inventory");
+                return;
+            }
+            Debug.Log(item.name + (ItemPanelController.UseFromSlot(item.gameObject) ? " used" : " cannot be used here"));
+        }
+
+        /// <summary>Why a tap on the button does nothing: its object is not shown or is covered; null when it can be tapped.</summary>
+        public static string Hidden(string button)
+        {
+            Func<GameObject> find;
+            if (!ButtonObjects.TryGetValue(button, out find)) return null;
+            var go = find();
+            if (go == null || !go.activeInHierarchy) return "is not shown";
+            return Blocker != null && Blocker.activeInHierarchy ? "is covered by " + Blocker.name : null;
         }
 
         #endregion

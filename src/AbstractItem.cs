@@ -4,7 +4,7 @@ using UnityEngine;
 /// <summary>
 /// Base of everything the player can own: store items, dogs, wears and the useable items.
 /// </summary>
-public class AbstractItem : MonoBehaviour
+public class AbstractItem : MonoBehaviour, ICanBeAddedToPanel
 {
     public string storeID;
 

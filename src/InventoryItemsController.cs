@@ -29,16 +29,21 @@ public class InventoryItemsController : Singleton<InventoryItemsController>
         return UseableItemController.Instance.GetItem(guid);
     }
 
+    public bool HasEmptySlot()
+    {
+        return slots.Count < slotsCount;
+    }
+
     /// <summary>
-    /// Puts the item in a free slot; b tells that it was bought rather than found.
+    /// Puts the item in a free slot; found, returned and bought items alike pass b as true.
     /// </summary>
     public void SetItemToSlot(GameObject prefab, bool b)
     {
-        if (slots.Count >= slotsCount)
+        if (!HasEmptySlot())
         {
             throw new NotEnoughEmptySlotsException();
         }
         slots.Add(prefab);
-        Debug.Log((b ? "Bought " : "Found ") + prefab.name + " into the inventory");
+        Debug.Log(prefab.name + " goes into the inventory");
     }
 }

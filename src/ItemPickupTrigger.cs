@@ -2,7 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// The dog touching a free item picks it up: plain items go to the bag when there is space,
-/// the other kinds fly to their stickers.
+/// useable items to the inventory when a slot is free, the other kinds fly to their stickers. A dead
+/// dog picks nothing up.
 /// </summary>
 public class ItemPickupTrigger : MonoBehaviour
 {
@@ -22,14 +23,14 @@ public class ItemPickupTrigger : MonoBehaviour
 
     void OnTriggerEnter2D(Collider2D other)
     {
-        if (!value || other.GetComponent<PlayerController>() == null)
+        if (!value || other.GetComponent<PlayerController>() == null || !other.GetComponent<DeathContoller>().IsAlive)
         {
             return;
         }
         var bag = BagController.Instance;
         bool special = item.isGoldItem || item.isCrystalItem || item.isRollBallItem || item.isPortalItem || item.IsUseableItem ||
                        (item.iteminside != null && item.iteminside.isTaskItem);
-        if (!special && !bag.IsEnoughSpace())
+        if (item.IsUseableItem ? !InventoryItemsController.Instance.HasEmptySlot() : !special && !bag.IsEnoughSpace())
         {
             item.NoSpaceInBag();
             return;

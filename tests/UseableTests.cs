@@ -15,6 +15,7 @@ public class UseableTests
         using (var player = Player.InGame(version))
         {
             HealthController.Instance.AddHealth(-100);
+            Scenes.Potion.OnBuy(true);
             player.Tap("potion");
             player.Run(0.5f);
             Assert.Equal(health, HealthController.Instance.Value);
@@ -28,6 +29,7 @@ public class UseableTests
     {
         using (var player = Player.InGame())
         {
+            Scenes.Lighter.OnBuy(true);
             player.Tap("lighter");
             var lighter = Object.FindObjectsOfType<LighterBehaviour>().Single();
             Assert.Equal(new Vector3(0, 1), lighter.transform.position);
@@ -44,7 +46,7 @@ public class UseableTests
             Assert.False(lighter.IsLightActive());
             Assert.False(lighter.fireEffect[0].activeSelf);
             player.Pause();
-            Assert.DoesNotContain(lighter.ItemGUIDString, File.ReadAllText(Path.Combine(player.SaveFolder, "save.json")));
+            Assert.DoesNotContain(DBController.Instance.GetUseableItems(LevelController.currentLevel), d => d.Type == UseableItemsTypes.LIGHTER);
             player.Run(6.5f);
             Assert.True(lighter == null);
         }
@@ -55,6 +57,7 @@ public class UseableTests
     {
         using (var player = Player.InGame())
         {
+            Scenes.Pointer.OnBuy(true);
             player.Tap("pointer");
             player.Run(0.1f);
             Assert.True(player.Find("ReturnButton").activeSelf);
@@ -66,8 +69,10 @@ public class UseableTests
 
             InventoryItemsController.Instance.slotsCount = 1;
             Scenes.Pointer.OnBuy(true);
-            Assert.Single(ItemsController.Instance.useableItemsBehaviour);
-            Assert.Equal(new Vector3(0, 1), ItemsController.Instance.useableItemsBehaviour[0].transform.position);
+            var dropped = ItemsController.Instance.useableItemsBehaviour.Last();
+            Assert.Equal(new Vector3(0, 1), dropped.transform.position);
+            player.Run(1.5f);
+            Assert.Equal(ItemBehaviour.ItemState.Free, dropped.state);
         }
     }
 
@@ -76,6 +81,7 @@ public class UseableTests
     {
         using (var player = Player.InGame())
         {
+            Scenes.Tnt.OnBuy(true);
             player.Tap("tnt");
             Assert.Empty(Object.FindObjectsOfType<TNTBehaviour>());
             player.PutDog(2, -1);
@@ -101,6 +107,7 @@ public class UseableTests
         using (var player = Player.InGame())
         {
             player.PutDog(2, -1);
+            Scenes.Tnt.OnBuy(true);
             player.Tap("tnt");
             player.Run(1.7f);
             player.Pause();
@@ -125,6 +132,7 @@ public class UseableTests
             tutorial.steps.Add(new TutorialSceneEntry { type = TutorialSceneTypes.LOW_FOOD });
             player.Run(0.1f);
             player.PutDog(2, -1);
+            Scenes.Tnt.OnBuy(true);
             player.Tap("tnt");
             var tnt = Object.FindObjectsOfType<TNTBehaviour>().Single();
             player.Run(4);
@@ -140,6 +148,7 @@ public class UseableTests
     {
         using (var player = Player.InGame())
         {
+            Scenes.Rocket.OnBuy(true);
             player.Tap("rocket");
             Assert.Empty(Object.FindObjectsOfType<RocketBehaviour>());
             player.PutDog(2, -1);
@@ -167,6 +176,7 @@ public class UseableTests
             player.PutDog(2, -1);
             RocketBehaviour Launch()
             {
+                Scenes.Rocket.OnBuy(true);
                 player.Tap("rocket");
                 return Object.FindObjectsOfType<RocketBehaviour>().Single(r => r.Move.gameObject.activeSelf == false);
             }
@@ -205,6 +215,42 @@ public class UseableTests
             rocket.OnChildCollision(player.Find("Dog").GetComponent<Collider2D>());
             player.Run(0.1f);
             Assert.False(rocket == null);
+        }
+    }
+
+    [Fact]
+    public void PanelUsesOnlyWhatTheInventoryHoldsAndFreesTheUsedSlot()
+    {
+        using (var player = Player.InGame())
+        {
+            player.PutDog(2, -1);
+            player.Tap("tnt");
+            Assert.Empty(Object.FindObjectsOfType<TNTBehaviour>());
+            player.PutDog(2, -2, 1.5f);
+            Assert.Null(player.Find("TNT"));
+            Assert.Same(Scenes.Tnt.gameObject, InventoryItemsController.Instance.slots.Single());
+            player.Tap("tnt");
+            Assert.Single(Object.FindObjectsOfType<TNTBehaviour>());
+            Assert.Empty(InventoryItemsController.Instance.slots);
+        }
+    }
+
+    [Fact]
+    public void AFullInventoryLeavesAUseableItemLyingAndADeadDogPicksNothingUp()
+    {
+        using (var player = Player.InGame())
+        {
+            for (int i = 0; i < 4; i++) Scenes.Lighter.OnBuy(true);
+            var tnt = player.Find("TNT").GetComponent<ItemBehaviour>();
+            player.PutDog(2, -2, 1.5f);
+            Assert.Equal(ItemBehaviour.ItemState.Free, tnt.state);
+            Assert.Equal("FULL_BAG", player.Find("SecondarySource").GetComponent<AudioSource>().clip.name);
+            Assert.Equal(4, InventoryItemsController.Instance.slots.Count);
+
+            player.PutDog(-1.5f, 1, 1.5f);
+            HealthController.Instance.AddHealth(-1000);
+            player.Run(2);
+            Assert.Empty(BagController.Instance.GetItemsList());
         }
     }
 

@@ -142,6 +142,7 @@ public class WindowAndComponentTests
             AchievementEvents.OnCompleteAchievementStage.Call(stage);
             AchievementEvents.OnCloseAwardWindow.Call(null);
             player.PutDog(2, -1);
+            Scenes.Rocket.OnBuy(true);
             player.Tap("rocket");
 
             Assert.Empty(inactive.received);
@@ -173,6 +174,19 @@ public class WindowAndComponentTests
         {
             WearController.Instance.SetWearState(Scenes.Wears[0].ItemGUIDString, WearState.Used);
             Assert.Equal(0, DogWearParamsController.Instance.Food);
+        }
+    }
+
+    [Fact]
+    public void WearsWornInTheSaveCountWhenTheGameStarts()
+    {
+        using (var player = new Player())
+        {
+            player.SaveParam(WearController.WEAR_SAVE_ID, "[{\"guid\":\"" + Scenes.Wears[0].ItemGUIDString + "\",\"state\":1}]");
+            player.Restart();
+            player.StartGame();
+            Assert.Equal(2, DogWearParamsController.Instance.Bag);
+            Assert.Equal(5, BagController.Instance.Total);
         }
     }
 
