@@ -24,24 +24,17 @@ public class WearController : Singleton<WearController>
         return DogsController.Instance.wears.FirstOrDefault(w => w.ItemGUIDString == guid);
     }
 
-    private static List<WearSaveData> Saved(DBParametrData param)
-    {
-        return string.IsNullOrEmpty(param.StringValue)
-            ? new List<WearSaveData>()
-            : DBController.DeserializeObject<List<WearSaveData>>(param.StringValue);
-    }
-
     /// <summary>
-    /// When the game scene starts, each wear worn in the save is announced once as being put on.
+    /// When the game scene starts, each wear worn in the save (as the menu read it) is announced
+    /// once as being put on.
     /// </summary>
     void Start()
     {
-        var param = DBController.Instance.GetParamData(WEAR_SAVE_ID) ?? new DBParametrData(WEAR_SAVE_ID);
-        foreach (var wear in Saved(param).Where(w => w.state == WearState.Used))
+        foreach (var wear in DogsController.Instance.usedWears)
         {
             if (OnWearChange != null)
             {
-                OnWearChange(wear.guid, WearState.Bought, WearState.Used);
+                OnWearChange(wear.ItemGUIDString, WearState.Bought, WearState.Used);
             }
         }
     }
@@ -49,7 +42,9 @@ public class WearController : Singleton<WearController>
     public void SetWearState(string guid, WearState state)
     {
         var param = DBController.Instance.GetParamData(WEAR_SAVE_ID) ?? new DBParametrData(WEAR_SAVE_ID);
-        var saved = Saved(param);
+        var saved = string.IsNullOrEmpty(param.StringValue)
+            ? new List<WearSaveData>()
+            : DBController.DeserializeObject<List<WearSaveData>>(param.StringValue);
         var entry = saved.FirstOrDefault(w => w.guid == guid);
         if (entry == null)
         {
