@@ -175,6 +175,8 @@ public abstract class AbstractWindow<T> : Singleton<T> , IWindow {
             return;
         }
 
+        CancelInvoke("DisableThis");
+
         transform.SetParent (noTrashParent);
         transform.localScale = scale;
         RectTransform rt = GetComponent<RectTransform> ();

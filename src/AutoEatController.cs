@@ -230,7 +230,7 @@ public class AutoEatController : Singleton<AutoEatController> {
 						}
 		                
 						isEating = false;
-						AchievementEvents.OnProgressAdd.Call( AchievementConditionTypes.MISK_EAT, 1 );
+						DogFoodAnimLooper.Instance.StopLoop();
 						DogAnimator.ShowIdle( DogAnimator.FlippedNow() );
                         vegetableAutoSleepController.sleepAfterEat = true;
                         yield break;

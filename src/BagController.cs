@@ -68,7 +68,11 @@ public class BagController : Singleton<BagController> {
     {
         Debug.LogError("SpawnLastItem");
         var item = _itemsInBag.LastOrDefault();
-        if (item == null) return;
+        if (item == null)
+        {
+            _itemsInBag.RemoveAt(_itemsInBag.Count - 1);
+            return;
+        }
 
         var frees = ItemsController.Instance.SpawnFreeItem(item.ItemGUIDString, PlayerController.Instance.transform.position, item.GetCount())
                         .GetComponent<Rigidbody2D>();
@@ -146,7 +150,7 @@ public class BagController : Singleton<BagController> {
 		}
 
         // Bar is capped at full while over capacity; e.g. 12 items with Total 10 show 1.
-        SetBag( Mathf.Max( (float) _itemsInBag.Count, Total ) / Total, false );
+        SetBag( Mathf.Min( (float) _itemsInBag.Count, Total ) / Total, false );
 
 	}
 

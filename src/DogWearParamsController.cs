@@ -46,6 +46,11 @@ public class DogWearParamsController : Singleton<DogWearParamsController>
         Bag += wear.BagModify;
         Eye += wear.EyeModify;
         HP += wear.HPModify * 10;
+
+        if (wear.BagModify != 0 && BuffController.onChangeBuff != null)
+        {
+            BuffController.onChangeBuff(BuffType.BAG_MAX);
+        }
     }
 
     private void OnPutoffWear(string s)

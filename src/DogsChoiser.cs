@@ -172,7 +172,6 @@ public class DogsChoiser : Singleton<DogsChoiser>
         currentDog.Initialize(true);
         currentDog.state.SetAnimation(0, "Idle", true);
 
-        // usedWears can hold a null entry if a saved guid matches no wear.
         foreach (var pair in Singleton<DogsController>.Instance.usedWears)
         {
             if (pair.disableIfUsing != null && pair.disableIfUsing.Any())

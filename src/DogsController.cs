@@ -94,7 +94,10 @@ public class DogsController : Singleton<DogsController>
                 if (wearSaveData.state == WearState.Used)
                 {
                     var wear = Singleton<DogsController>.Instance.wears.FirstOrDefault(pair => pair.ItemGUIDString.Equals(wearSaveData.guid));
-                    Singleton<DogsController>.Instance.usedWears.Add(wear);
+                    if (wear != null && !Singleton<DogsController>.Instance.usedWears.Contains(wear))
+                    {
+                        Singleton<DogsController>.Instance.usedWears.Add(wear);
+                    }
                 }
             }
         }

@@ -141,8 +141,8 @@ public class EnergyWindow : AbstractWindow<EnergyWindow>
             sec = sec - sec % 1 + 1;
         }
 
-        // Here 3725 s gives hours 1, minutes 2 and seconds 5, shown as "1:02:05"; zero hours or
-        // minutes are left out.
+        // Here 3725 s gives hours 1, minutes 2 and seconds 5, shown as "1:02:05"; zero hours are
+        // left out, and zero minutes too when there are no hours.
         int minutes = (int) sec/60;
 
         if (minutes != 0)
@@ -170,7 +170,7 @@ public class EnergyWindow : AbstractWindow<EnergyWindow>
         }
 
         timer.text = (hours != 0 ? hours + ":" : string.Empty) +
-                     (minutes != 0 ? minutesText + ":" : string.Empty) +
+                     (minutes != 0 || hours != 0 ? minutesText + ":" : string.Empty) +
                      secondsText;
     }
 }

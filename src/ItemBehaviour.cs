@@ -1007,7 +1007,7 @@ public class ItemBehaviour : MonoBehaviour, IFloorFaller, IGuidObject {
 		gameObject.SetActive(true);
 		IsContainded = true;
 		StopAllCoroutines();
-		StartCoroutine(FlyOutCoroutine(start, end, 0f));
+		StartCoroutine(FlyOutCoroutine(start, end, 0f, null, true));
 	}
 
 	/// <summary>

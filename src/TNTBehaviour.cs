@@ -131,7 +131,7 @@ public class TNTBehaviour : AbstractItem, ICanBeAddedToPanel, IBuyAble, IGuidObj
 
             yield return new WaitForSeconds(0.7f);
 
-            Vector3 currentPos = NumberText.transform.localPosition;
+            Vector3 currentPos = NumberText.transform.position - transform.position;
             timer = Time.time;
             end = timer + COUTDOWN_TIME;
 

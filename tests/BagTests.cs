@@ -65,6 +65,12 @@ public class BagTests
             player.PutDog(-3, 1, 1.5f);
             Assert.Same(Scenes.Pointer.gameObject, InventoryItemsController.Instance.slots.Single());
 
+            var quest = Spawn(Scenes.BootData, 3, 3);
+            quest.PickupAsQuest(quest.transform.position, Vector2.zero);
+            player.Run(1.5f);
+            Assert.Equal(ItemBehaviour.ItemState.InBag, quest.state);
+            Assert.True(quest.gameObject.activeSelf);
+
             player.PutDog(-1, -1, 1.5f);
             Assert.Single(InventoryItemsController.Instance.keys);
             Assert.Null(player.Find("Key"));
@@ -108,6 +114,9 @@ public class BagTests
         {
             player.PutDog(-1.5f, 1, 1.5f);
             player.PutDog(1, 1, 1.5f);
+            BuffController.Instance.bagMaxModify = 1;
+            BuffController.onChangeBuff(BuffType.BAG_MAX);
+            Assert.Equal("50%", player.Text("BagBarText"));
             var newest = BagController.Instance.GetItemsList()[1];
             BuffController.Instance.bagMaxModify = -2;
             BuffController.onChangeBuff(BuffType.BAG_MAX);
@@ -120,6 +129,17 @@ public class BagTests
             BuffController.Instance.bagMaxModify = 0;
             BagController.Instance.Upgrader.Upgrade();
             Assert.Equal("20%", player.Text("BagBarText"));
+
+            var oldest = BagController.Instance.GetItemsList().Single();
+            var destroyed = Spawn(Scenes.BootData, 4, 1);
+            player.PutDog(4, 1, 1.5f);
+            Assert.Equal(2, BagController.Instance.GetItemsList().Count);
+            Object.Destroy(destroyed.gameObject);
+            player.Run(0.1f);
+            BuffController.Instance.bagMaxModify = -4;
+            BuffController.onChangeBuff(BuffType.BAG_MAX);
+            player.Run(0.1f);
+            Assert.Same(oldest, BagController.Instance.GetItemsList().Single());
         }
     }
 

@@ -142,7 +142,7 @@ public class MenuTests
     {
         using (var player = new Player())
         {
-            player.SaveParam(WearController.WEAR_SAVE_ID, "[{\"guid\":\"" + Scenes.Wears[0].ItemGUIDString + "\",\"state\":1}]");
+            player.SaveParam(WearController.WEAR_SAVE_ID, "[{\"guid\":\"gone\",\"state\":1},{\"guid\":\"" + Scenes.Wears[0].ItemGUIDString + "\",\"state\":1}]");
             player.Restart();
             var skeleton = player.Find("DogsChoiser").GetComponent<DogsChoiser>().currentDog.skeleton;
             Assert.Equal("hat", skeleton.GetSlotAttachmentName("head"));

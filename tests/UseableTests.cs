@@ -89,7 +89,9 @@ public class UseableTests
             var tnt = Object.FindObjectsOfType<TNTBehaviour>().Single();
             player.Run(0.6f);
             Assert.Equal("3", tnt.NumberText.text);
-            player.Run(1);
+            player.Run(0.8f);
+            Assert.Equal(tnt.transform.position.x, tnt.NumberText.transform.position.x);
+            player.Run(0.2f);
             Assert.Equal("2", tnt.NumberText.text);
             Assert.NotNull(player.Find("Block3_1"));
             player.Run(3);

@@ -165,7 +165,8 @@ public class WindowAndComponentTests
             WearController.Instance.SetWearState(hat, WearState.Used);
             var wearParams = DogWearParamsController.Instance;
             Assert.Equal(new[] { 10, 10, 1, 2 }, new[] { wearParams.Food, wearParams.HP, wearParams.Eye, wearParams.Bag });
-            Assert.Null(changed);
+            Assert.Equal(BuffType.BAG_MAX, changed);
+            changed = null;
             WearController.Instance.SetWearState(hat, WearState.Bought);
             Assert.Equal(new[] { 0, 0, 0, 0 }, new[] { wearParams.Food, wearParams.HP, wearParams.Eye, wearParams.Bag });
             Assert.Equal(BuffType.BAG_MAX, changed);

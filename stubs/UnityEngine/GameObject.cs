@@ -173,6 +173,11 @@ namespace UnityEngine
             Host.Invoke(this, methodName, time);
         }
 
+        public void CancelInvoke(string methodName)
+        {
+            Host.CancelInvoke(this, methodName);
+        }
+
         public static void print(object message)
         {
             Debug.Log(message);

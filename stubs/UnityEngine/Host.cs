@@ -224,6 +224,11 @@ namespace UnityEngine
             invokes.Add(Tuple.Create(owner, name, Time.time + delay));
         }
 
+        internal static void CancelInvoke(MonoBehaviour owner, string name)
+        {
+            invokes.RemoveAll(i => i.Item1 == owner && i.Item2 == name);
+        }
+
         /// <summary>Runs an action of a service stand-in after some unscaled seconds.</summary>
         internal static void Later(float seconds, Action action)
         {
