@@ -59,7 +59,7 @@ public class BagController : Singleton<BagController> {
 		}
 
 		// Drops destroyed entries that the bag items left in the global list.
-		ItemsController.Instance.Items.RemoveAll((behaviour => behaviour == null));
+		ItemsController.Instance.Items.RemoveAll(behaviour => behaviour == null);
 		
         SetBag(0, true);
     }
@@ -227,13 +227,11 @@ public class BagController : Singleton<BagController> {
 
 		List<string> guids = new List<string>();
 
-		int k = _itemsInBag.Count-1;
-		// k mirrors i; the list is written last to first and Load reverses it back.
+		// The list is written last to first and Load reverses it back.
 		for(int i = _itemsInBag.Count-1; i >= 0; i--) {
-			if( _itemsInBag[k] != null ) {
-				guids.Add( _itemsInBag[k].ItemGUIDString );
+			if( _itemsInBag[i] != null ) {
+				guids.Add( _itemsInBag[i].ItemGUIDString );
 			}
-			k--;
 		}
 
 
@@ -288,8 +286,7 @@ public class BagController : Singleton<BagController> {
 		if (noAnimation) {
 			return;
 		}
-		var behaviour = item.GetComponent<ItemBehaviour>();
-		behaviour.PickupAsItem(item.transform.position, BagBar.transform.position, this, (float)_itemsInBag.Count / Total );
+		item.PickupAsItem(item.transform.position, BagBar.transform.position, this, (float)_itemsInBag.Count / Total );
         
         UpdateBag();
 	}

@@ -150,7 +150,7 @@ public class EnergyWindow : AbstractWindow<EnergyWindow>
             sec = sec%60;
         }
 
-        int hours = (int) minutes/60;
+        int hours = minutes/60;
         if (hours != 0)
         {
             minutes = minutes%60;

@@ -207,8 +207,7 @@ public class ItemBehaviour : MonoBehaviour, IFloorFaller, IGuidObject {
 	/// </summary>
 	public bool IsContainded {
 		get { 
-			var b = true;
-			return RigidBody.isKinematic == b;
+			return RigidBody.isKinematic;
 		}
 		private set {
 			if (value) {
@@ -797,7 +796,7 @@ public class ItemBehaviour : MonoBehaviour, IFloorFaller, IGuidObject {
 		}
 	}
 
-	private static Vector3 offsetFly = (Vector3)((Vector2)(new Vector2(0, -0.25f)));
+	private static Vector3 offsetFly = new Vector3(0, -0.25f);
 	private bool animBlock = false;
 	private bool _readyMove;
 

@@ -188,8 +188,8 @@ public class RocketBehaviour : AbstractItem, IBuyAble, IGuidObject
             return false;
         }
         Singleton<UseableItemController>.Instance
-            .CreateRocket(this.gameObject, (Vector2)(
-            Singleton<PlayerController>.Instance.GetPosOfCell() + (Vector3)setOffset),
+            .CreateRocket(this.gameObject,
+            Singleton<PlayerController>.Instance.GetPosOfCell() + (Vector3)setOffset,
                 Singleton<PlayerController>.Instance.Movement.IsFacingRight());
         AchievementEvents.OnProgressAddWithItem.Call(AchievementConditionTypes.USE_ITEM, this);
         return true;

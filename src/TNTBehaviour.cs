@@ -200,8 +200,7 @@ public class TNTBehaviour : AbstractItem, ICanBeAddedToPanel, IBuyAble, IGuidObj
         StartCoroutine(Coutdown(prepareTime));
     }
 
-    public void
-        StartCountdownFromLoad(Vector2 position, int start)
+    public void StartCountdownFromLoad(Vector2 position, int start)
     {
         gameObject.transform.position = position;
         StartCoroutine(Coutdown(prepareTime, start));
@@ -223,12 +222,12 @@ public class TNTBehaviour : AbstractItem, ICanBeAddedToPanel, IBuyAble, IGuidObj
         {
             return false;
         }
-        TNTBehaviour temp = Singleton<UseableItemController>.Instance.CreateTNT(this.gameObject, new DBDataUseableItem(LevelController.currentLevel)
+        TNTBehaviour tnt = Singleton<UseableItemController>.Instance.CreateTNT(this.gameObject, new DBDataUseableItem(LevelController.currentLevel)
         {
             Guid=ItemGUIDString,
             Type=UseableItemsTypes.TNT
         });
-        temp.Throw(Singleton<PlayerController>.Instance.GetPosOfCell() + new Vector3(0, -0.35f),
+        tnt.Throw(Singleton<PlayerController>.Instance.GetPosOfCell() + new Vector3(0, -0.35f),
             Singleton<PlayerController>.Instance.Movement.IsFacingRight());
         return true;
     }

@@ -41,8 +41,7 @@ namespace MiriZa.Ads
         public void Show(MiriZaAdsType adsType, MiriZaAdsShowOptionsType showOptionsType)
         {
             // An ad that is not ready is skipped, and no result callback fires in that case.
-            var isRead = MiriZaAds.IsReady(adsType);
-            if (isRead)
+            if (MiriZaAds.IsReady(adsType))
             {
                 var options = new MiriZaAdsShowOptions()
                 {
