@@ -182,7 +182,6 @@ public class BagController : Singleton<BagController> {
 
 	public void Load()
 	{
-        // 4600 is the parameter id holding the bag item guids.
         bagData = DBController.Instance.GetParamData(4600, LevelController.currentMainLevel); // 4600 bag items guid
 
         if (bagData == null)

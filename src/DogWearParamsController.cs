@@ -24,22 +24,22 @@ public class DogWearParamsController : Singleton<DogWearParamsController>
         }
     }
 
-    private void InstanceOnOnWearChange(string s, WearState oldState, WearState newState)
+    private void InstanceOnOnWearChange(string wearGuid, WearState oldState, WearState newState)
     {
         // Only changes into or out of Used alter stats, so Used to Used does nothing.
         if (oldState != WearState.Used && newState == WearState.Used)
         {
-            OnPutonWear(s);
+            OnPutonWear(wearGuid);
         }
         else if (oldState == WearState.Used && newState != WearState.Used)
         {
-            OnPutoffWear(s);
+            OnPutoffWear(wearGuid);
         }
     }
 
-    private void OnPutonWear(string s)
+    private void OnPutonWear(string wearGuid)
     {
-        var wear = Singleton<WearController>.Instance.GetWearBehaviour(s);
+        var wear = Singleton<WearController>.Instance.GetWearBehaviour(wearGuid);
         // Food and HP modifiers are scaled by 10, e.g. FoodModify 3 adds 30; Bag and Eye are used
         // as they are.
         Food += wear.FoodModify * 10;
@@ -53,9 +53,9 @@ public class DogWearParamsController : Singleton<DogWearParamsController>
         }
     }
 
-    private void OnPutoffWear(string s)
+    private void OnPutoffWear(string wearGuid)
     {
-        var wear = Singleton<WearController>.Instance.GetWearBehaviour(s);
+        var wear = Singleton<WearController>.Instance.GetWearBehaviour(wearGuid);
         Food -= wear.FoodModify * 10;
         Bag -= wear.BagModify;
         Eye -= wear.EyeModify;

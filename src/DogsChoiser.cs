@@ -166,23 +166,23 @@ public class DogsChoiser : Singleton<DogsChoiser>
     /// Loads the dog's skeleton, then applies every equipped wearable, clearing any slots it hides
     /// first.
     /// </summary>
-    private void SetDog(DogAnimation dognimation, SkeletonAnimation currentDog)
+    private void SetDog(DogAnimation dogAnimation, SkeletonAnimation currentDog)
     {
-        currentDog.skeletonDataAsset = dognimation.GetComponent<SkeletonAnimation>().skeletonDataAsset;
+        currentDog.skeletonDataAsset = dogAnimation.GetComponent<SkeletonAnimation>().skeletonDataAsset;
         currentDog.Initialize(true);
         currentDog.state.SetAnimation(0, "Idle", true);
 
-        foreach (var pair in Singleton<DogsController>.Instance.usedWears)
+        foreach (var wear in Singleton<DogsController>.Instance.usedWears)
         {
-            if (pair.disableIfUsing != null && pair.disableIfUsing.Any())
+            if (wear.disableIfUsing != null && wear.disableIfUsing.Any())
             {
-                for (int i = 0; i < pair.disableIfUsing.Length; i++)
+                for (int i = 0; i < wear.disableIfUsing.Length; i++)
                 {
-                    currentDog.skeleton.SetAttachment(pair.disableIfUsing[i], null);
+                    currentDog.skeleton.SetAttachment(wear.disableIfUsing[i], null);
                 }
             }
 
-            currentDog.skeleton.SetAttachment(pair.RealSlot, pair.attach);
+            currentDog.skeleton.SetAttachment(wear.RealSlot, wear.attach);
         }
     }
 

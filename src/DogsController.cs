@@ -85,15 +85,15 @@ public class DogsController : Singleton<DogsController>
 
         dogSave = Singleton<DBController>.Instance.GetParamData(SaveController.CHOISED_DOG) ?? new DBParametrData(SaveController.CHOISED_DOG);
 
-        var wearData = Singleton<DBController>.Instance.GetParamData(1900);
+        var wearData = Singleton<DBController>.Instance.GetParamData(WearController.WEAR_SAVE_ID);
         if (wearData != null)
         {
-            var fileByType = DBController.DeserializeObject<List<WearController.WearSaveData>>(wearData.StringValue);
-            foreach (var wearSaveData in fileByType)
+            var savedWears = DBController.DeserializeObject<List<WearController.WearSaveData>>(wearData.StringValue);
+            foreach (var wearSaveData in savedWears)
             {
                 if (wearSaveData.state == WearState.Used)
                 {
-                    var wear = Singleton<DogsController>.Instance.wears.FirstOrDefault(pair => pair.ItemGUIDString.Equals(wearSaveData.guid));
+                    var wear = Singleton<DogsController>.Instance.wears.FirstOrDefault(w => w.ItemGUIDString.Equals(wearSaveData.guid));
                     if (wear != null && !Singleton<DogsController>.Instance.usedWears.Contains(wear))
                     {
                         Singleton<DogsController>.Instance.usedWears.Add(wear);

@@ -4,7 +4,7 @@ using UnityEngine.UI;
 public class EyeProgressBar : CircleBarBehaviour
 {
 
-    static float v;
+    static float range;
     void Start()
     {
         // Hidden on game versions before 2256, matching the version check on the wear stats.
@@ -25,9 +25,9 @@ public class EyeProgressBar : CircleBarBehaviour
 
         // Range derived from the light upgrade: max × 15 × buff + 5, e.g. max 2 with buff 1 gives
         // 35.
-        v = Singleton<LightController>.Instance.Upgrader.GetMaxValue() * 15f * Singleton<BuffController>.Instance.GetDogLightModify() + 5f;
+        range = Singleton<LightController>.Instance.Upgrader.GetMaxValue() * 15f * Singleton<BuffController>.Instance.GetDogLightModify() + 5f;
 
-        // Fill is (v + dog y) / v, so a y of 0 fills fully and -v empties the bar.
-        SetValue((v + DogBehaviour.DOG_POS_IN_CURRENT_FRAME.y) / v, false);
+        // Fill is (range + dog y) / range, so a y of 0 fills fully and -range empties the bar.
+        SetValue((range + DogBehaviour.DOG_POS_IN_CURRENT_FRAME.y) / range, false);
     }
 }
